@@ -62,6 +62,10 @@ namespace StatusServer
             {
                 // Stopped.
             }
+            catch (InvalidOperationException)
+            {
+                // Stopped before the next accept.
+            }
         }
 
         private void Answer(NetworkStream stream)
