@@ -353,9 +353,11 @@ namespace AiQunFa
             }
             else
             {
-                // Normal mode shows only the select button and the send-to-favorites item.
+                // Normal mode shows only the select button and the send-to-favorites item, which
+                // selection mode may have left disabled.
                 ApplicationBar.Buttons.Add(select);
                 ApplicationBar.MenuItems.Add(sendToAllFavorites);
+                sendToAllFavorites.IsEnabled = true;
 
             }
         }

@@ -85,7 +85,7 @@ namespace AiQunFa.Tests
                 + "  menu: 群发给所有常用联系人\n  menu: 删除所有非常用联系人\n  menu: 发送列表中的条目\n> 李四\n", screens[5]);
             Assert.EndsWith(disabled + "> back\n", screens[6]);
             Assert.Contains("  花名册\n  张三 | 10000000 | [x] 常用联系人\n  李四 | 13800000001 | [x] 常用联系人\n  王五 |  | [ ] 常用联系人\n"
-                + "  赵六 | 13900000005 | [x] 常用联系人\n  button: 选择列表\n  menu: 群发给所有常用联系人", screens[7]);
+                + "  赵六 | 13900000005 | [x] 常用联系人\n  button: 选择列表\n  menu: 群发给所有常用联系人\n", screens[7]);
         }
 
         [Fact]
