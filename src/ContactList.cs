@@ -243,16 +243,16 @@ namespace AiQunFa
             // The indexes here depend on the order set in IsSelectionEnabledChanged. In selection
             // mode that is Buttons 0 = send and 1 = delete; MenuItems 0 to 2 are mark, unmark and
             // send to favorites.
-            ApplicationBarIconButton button1x =
+            ApplicationBarIconButton button1 =
              (ApplicationBarIconButton)ApplicationBar.Buttons[0];
             // This placeholder is never on the bar. Setting its IsEnabled does nothing when only
             // one button exists.
-            ApplicationBarIconButton button2xr = new ApplicationBarIconButton();
+            ApplicationBarIconButton button2 = new ApplicationBarIconButton();
 
             // The text check tells the selection layout apart. Outside selection mode only the
             // select button exists, and Buttons[1] would be out of range.
-            if (button1x.Text == "发送")
-                 button2xr = (ApplicationBarIconButton)ApplicationBar.Buttons[1];
+            if (button1.Text == "发送")
+                 button2 = (ApplicationBarIconButton)ApplicationBar.Buttons[1];
 
             if (list.IsSelectionEnabled)
             {
@@ -273,17 +273,17 @@ namespace AiQunFa
                 if (list.SelectedItems.Count > 0)
                 {
 
-                    button1x.IsEnabled =
+                    button1.IsEnabled =
                     menuItem1.IsEnabled =
                     menuItem2.IsEnabled =
-                    menuItem3.IsEnabled = button2xr.IsEnabled=true ;
+                    menuItem3.IsEnabled = button2.IsEnabled=true ;
                 }
                 else
                 {
-                    button1x.IsEnabled =
+                    button1.IsEnabled =
                     menuItem1.IsEnabled =
                     menuItem2.IsEnabled =
-                    menuItem3.IsEnabled =button2xr.IsEnabled = false;
+                    menuItem3.IsEnabled =button2.IsEnabled = false;
 
 
                 }
@@ -292,7 +292,7 @@ namespace AiQunFa
             }
             else
             {
-                    button1x.IsEnabled = button2xr.IsEnabled= true;
+                    button1.IsEnabled = button2.IsEnabled= true;
 
 
             }
