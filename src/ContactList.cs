@@ -190,12 +190,11 @@ namespace AiQunFa
             // ItemsSource is the WPContacts resource. Removing from it updates Items, and Items
             // indexes match the source because no sorting or filtering is applied.
             IList list = WPContactList.ItemsSource as IList;
-            int i = WPContactList.Items.Count;
             int removed = 0;
 
             // Walking backwards keeps unvisited indexes valid. With 5 entries, removing index 3
             // shifts only index 4, which has already been checked.
-            for (int index = i - 1; index >= 0; index--)
+            for (int index = WPContactList.Items.Count - 1; index >= 0; index--)
             {
                 if (!((WPContact)(WPContactList.Items[index])).Favorite)
                 {
@@ -223,7 +222,7 @@ namespace AiQunFa
             while (WPContactList.SelectedItems.Count > 0)
             {
                 strUserName.Append( ((WPContact)(WPContactList.SelectedItems[0])).UserName + "，");
-                list.Remove((WPContact)(WPContactList.SelectedItems[0]));
+                list.Remove(WPContactList.SelectedItems[0]);
             }
 
             MessageBox.Show("所选条目"+ strUserName.ToString() + "已删除");
@@ -317,33 +316,23 @@ namespace AiQunFa
             if ((bool)e.NewValue)
             {
                 ApplicationBar.Buttons.Add(send);
-                ApplicationBarIconButton button1 =
-                 (ApplicationBarIconButton)ApplicationBar.Buttons[0];
                 // Items that act on the selection start disabled until something is selected.
-                button1.IsEnabled = false;
+                send.IsEnabled = false;
 
 
                 ApplicationBar.Buttons.Add(delete);
    
-                ApplicationBarIconButton button1x =
-                 (ApplicationBarIconButton)ApplicationBar.Buttons[1];
-                button1x.IsEnabled = false;
+                delete.IsEnabled = false;
 
 
                 ApplicationBar.MenuItems.Add(markAsFavorite);
-                ApplicationBarMenuItem menuItem1 =
-                  (ApplicationBarMenuItem)ApplicationBar.MenuItems[0];
-                menuItem1.IsEnabled = false;
+                markAsFavorite.IsEnabled = false;
 
                 ApplicationBar.MenuItems.Add(markAsUnFavorite);
-                ApplicationBarMenuItem menuItem2 =
-                  (ApplicationBarMenuItem)ApplicationBar.MenuItems[1];
-                menuItem2.IsEnabled = false;
+                markAsUnFavorite.IsEnabled = false;
 
                 ApplicationBar.MenuItems.Add(sendToAllFavorites);
-                ApplicationBarMenuItem menuItem3 =
-                  (ApplicationBarMenuItem)ApplicationBar.MenuItems[2];
-                menuItem3.IsEnabled = false;
+                sendToAllFavorites.IsEnabled = false;
        
             
                 ApplicationBar.MenuItems.Add(deleteAllUnFavorite);
